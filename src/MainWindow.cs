@@ -122,7 +122,7 @@ namespace MapTempo
                 case SmfMidiMessageType.eMidiSystemMessageTempo:
                     // In standby no marker has been seen yet, so tempo events before the first
                     // marker only set the starting tempo and add no elapsed time.
-                    if (TEMPOANALYZESTATUS.eStandby != cTempoCalcInfo.m_eAnalyzeStatus)
+                    if (TEMPOANALYZESTATUS.eWaitFirstNote != cTempoCalcInfo.m_eAnalyzeStatus)
                     {//タイムスタンプを起こした
                         // A tempo change inside a bar splits the bar's duration: time up to this
                         // tick is charged at the old tempo before the new value replaces it below,
@@ -141,7 +141,7 @@ namespace MapTempo
                     {//処理すべきノートナンバー検出→テンポ出力
                         // The first marker only starts timing; no tempo is emitted because there
                         // is no earlier marker to measure from.
-                        if (TEMPOANALYZESTATUS.eStandby == cTempoCalcInfo.m_eAnalyzeStatus)
+                        if (TEMPOANALYZESTATUS.eWaitFirstNote == cTempoCalcInfo.m_eAnalyzeStatus)
                         {//Analyzeモードでなかった場合
                             cTempoCalcInfo.m_uiPreviousNoteTick = cInputEvent.m_uiAbsoluteThick;
                             cTempoCalcInfo.m_eAnalyzeStatus = TEMPOANALYZESTATUS.eAnalyze;
@@ -387,13 +387,13 @@ namespace MapTempo
                         // kept.
                         iPos += 2;
                         break;
-                    case (byte)SmfMidiMessageType.eMidiAfter:
-                    case (byte)SmfMidiMessageType.eMidiControl:
-                    case (byte)SmfMidiMessageType.eMidiPitchBend:
+                    case (byte)SmfMidiMessageType.eMidiPolyKeyPressure:
+                    case (byte)SmfMidiMessageType.eMidiControlChange:
+                    case (byte)SmfMidiMessageType.eMidiPitchBendChange:
                         iPos += 2;
                         break;
-                    case (byte)SmfMidiMessageType.eMidiProgram:
-                    case (byte)SmfMidiMessageType.eMidiSurface:
+                    case (byte)SmfMidiMessageType.eMidiProgramChange:
+                    case (byte)SmfMidiMessageType.eMidiAfterTouch:
                         iPos += 1;
                         break;
                     case 0xF0:
@@ -429,8 +429,8 @@ namespace MapTempo
                             // starts at the length field.
                             iPos++;
                         }
-                        if (((byte)SmfMidiMessageType.eSmfExclusive <= thisByte) &&
-                            ((byte)SmfMidiMessageType.eSmfExclusiveEnd >= thisByte) ||
+                        if (((byte)SmfMidiMessageType.eMidiSystemMessage <= thisByte) &&
+                            ((byte)SmfMidiMessageType.eMidiEndofSystemMessage >= thisByte) ||
                             0xFF == thisByte)
                         {
                             // SysEx and meta events are skipped by their variable-length length;

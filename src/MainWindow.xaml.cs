@@ -256,4 +256,20 @@ namespace MapTempo
             };
         }
     }
+
+    public class NoteNumberDic
+    {
+        public Dictionary<int, string> NoteNoDic { get; set; }
+
+        public NoteNumberDic()
+        {
+            // Keys and labels are both the MIDI note number, 0 to 127. For example, key 36 is
+            // shown as "36".
+            NoteNoDic = new Dictionary<int, string>();
+            for (int i = 0; i < 128; i++)
+            {
+                NoteNoDic.Add(i, i.ToString());
+            }
+        }
+    }
 }
