@@ -295,8 +295,8 @@ namespace MapTempo
         private bool readMidiFile(string in_strFilename , List<MIDIEvent> in_InputListEvent, ref bool in_bTempoMarkEventExist) {
             bool bRetVal = false;
             in_bTempoMarkEventExist = false;
-            using (FileStream fs = new FileStream(in_strFilename , FileMode.Open , FileAccess.Read)) {
-                try {
+            try {
+                using (FileStream fs = new FileStream(in_strFilename , FileMode.Open , FileAccess.Read)) {
                     byte[] bHeaderBuf = new byte[14];
                     fs.Read(bHeaderBuf , 0 , bHeaderBuf.Length);//ヘッダチャンク読み込み
                     // Header bytes 10–11 hold the track count and 12–13 the time division, both
@@ -323,9 +323,9 @@ namespace MapTempo
                     fs.Close();
                     bRetVal = true;
                 }
-                catch (Exception ex) {
-                    m_cLogOut.AppendLine(ex.Message);
-                }
+            }
+            catch (Exception ex) {
+                m_cLogOut.AppendLine(ex.Message);
             }
             return bRetVal;
         }
@@ -481,8 +481,8 @@ namespace MapTempo
         {
             bool bRetVal = false;
 
-            using (BinaryWriter bw = new BinaryWriter(File.Create(in_FileName))) {
-                try {
+            try {
+                using (BinaryWriter bw = new BinaryWriter(File.Create(in_FileName))) {
                     bw.Write(ASCIIEncoding.UTF8.GetBytes("MThd"));//ヘッダチャンク 開始ハートビート
                     bw.Write(ConvertEndianUInt32(6));                   //ヘッダチャンク 長さ
                     bw.Write(ConvertEndianUInt16(0));                   //ヘッダチャンク フォーマット種別
@@ -541,10 +541,10 @@ namespace MapTempo
 
                     bRetVal = true;
                 }
-                catch (Exception ex) {
-                    m_cLogOut.AppendLine(ex.Message);
-                    bRetVal = false;
-                }
+            }
+            catch (Exception ex) {
+                m_cLogOut.AppendLine(ex.Message);
+                bRetVal = false;
             }
             return bRetVal;
         }

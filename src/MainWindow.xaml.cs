@@ -141,8 +141,8 @@ namespace MapTempo
         }
 
         /// <summary>
-        /// The property name is passed as a string in AppendLine, so renaming this property must
-        /// also change that string.
+        /// The property name is passed as a string in AppendLine and ClearText, so renaming this
+        /// property must also change those strings.
         /// </summary>
         public string m_sText
         {
@@ -160,6 +160,7 @@ namespace MapTempo
         public void ClearText()
         {
             m_psText.Clear();
+            RaisePropertyChanged("m_sText");
         }
     }
 
