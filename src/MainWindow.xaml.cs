@@ -85,7 +85,7 @@ namespace MapTempo
                 {
                     // Absolute ticks are unsigned, so the difference wraps before the cast to int;
                     // this only orders correctly while ticks differ by less than 2^31.
-                    return (int)(a.m_uiAbsoluteThick - b.m_uiAbsoluteThick);
+                    return (int)(a.m_uiAbsoluteTick - b.m_uiAbsoluteTick);
                 }
             );
             //Tempo出力処理
@@ -94,7 +94,7 @@ namespace MapTempo
             m_OutMidiEventList.Sort(
                 delegate (MIDIEvent a, MIDIEvent b)
                 {
-                    return (int)(a.m_uiAbsoluteThick - b.m_uiAbsoluteThick);
+                    return (int)(a.m_uiAbsoluteTick - b.m_uiAbsoluteTick);
                 }
             );
             string strFolder = Path.GetDirectoryName(in_strFilename);
@@ -127,10 +127,10 @@ namespace MapTempo
                         // A tempo change inside a bar splits the bar's duration: time up to this
                         // tick is charged at the old tempo before the new value replaces it below,
                         // so the order of these two steps matters.
-                        uint l_uiDiffTick = cInputEvent.m_uiAbsoluteThick - cTempoCalcInfo.m_uiPreviousNoteTick;//前データとの時間差分
+                        uint l_uiDiffTick = cInputEvent.m_uiAbsoluteTick - cTempoCalcInfo.m_uiPreviousNoteTick;//前データとの時間差分
                         cTempoCalcInfo.m_uiNextElapsedTime +=
                             (uint)((((ulong)cTempoCalcInfo.m_uiTempoMicroSec) * l_uiDiffTick) / m_uiTimeDivision);
-                        cTempoCalcInfo.m_uiPreviousNoteTick = cInputEvent.m_uiAbsoluteThick;//タイムスタンプの絶対時刻更新
+                        cTempoCalcInfo.m_uiPreviousNoteTick = cInputEvent.m_uiAbsoluteTick;//タイムスタンプの絶対時刻更新
                     }
                     cTempoCalcInfo.m_uiTempoMicroSec = cInputEvent.m_uiTempoMicroSec;//更新
                     break;
@@ -143,22 +143,22 @@ namespace MapTempo
                         // is no earlier marker to measure from.
                         if (TEMPOANALYZESTATUS.eWaitFirstNote == cTempoCalcInfo.m_eAnalyzeStatus)
                         {//Analyzeモードでなかった場合
-                            cTempoCalcInfo.m_uiPreviousNoteTick = cInputEvent.m_uiAbsoluteThick;
+                            cTempoCalcInfo.m_uiPreviousNoteTick = cInputEvent.m_uiAbsoluteTick;
                             cTempoCalcInfo.m_eAnalyzeStatus = TEMPOANALYZESTATUS.eAnalyze;
                             cTempoCalcInfo.m_uiNextTempoOutTick = 0;
                             cTempoCalcInfo.m_uiBarCount = 1;
                         }
                         else
                         {//Analyzeモードだった場合
-                            uint l_uiDiffTick = cInputEvent.m_uiAbsoluteThick - cTempoCalcInfo.m_uiPreviousNoteTick;//前データとの時間差分
+                            uint l_uiDiffTick = cInputEvent.m_uiAbsoluteTick - cTempoCalcInfo.m_uiPreviousNoteTick;//前データとの時間差分
                             ulong uiBigElapsedTime =
                                 (((ulong)cTempoCalcInfo.m_uiTempoMicroSec) * l_uiDiffTick) / m_uiTimeDivision;
                             cTempoCalcInfo.m_uiNextElapsedTime += (uint)uiBigElapsedTime;
-                            cTempoCalcInfo.m_uiPreviousNoteTick = cInputEvent.m_uiAbsoluteThick;//タイムスタンプの絶対時刻更新
+                            cTempoCalcInfo.m_uiPreviousNoteTick = cInputEvent.m_uiAbsoluteTick;//タイムスタンプの絶対時刻更新
 
                             //イベント作成
                             MIDIEvent cOutTempoEvent = new MIDIEvent();
-                            cOutTempoEvent.m_uiAbsoluteThick = cTempoCalcInfo.m_uiNextTempoOutTick;
+                            cOutTempoEvent.m_uiAbsoluteTick = cTempoCalcInfo.m_uiNextTempoOutTick;
                             cOutTempoEvent.m_eEventType = SmfMidiMessageType.eMidiSystemMessageTempo;
                             // The new tempo is the bar's real duration divided by its beat count.
                             // Example: a 4-beat bar that took 2000000 µs gives 500000 µs per beat,
@@ -207,7 +207,7 @@ namespace MapTempo
                             MIDIEvent outMidiEventTimeSign = new MIDIEvent();
                             // The time signature and the marker note are placed at the start of
                             // the new bar, after the tick advance above for the closed bar.
-                            outMidiEventTimeSign.m_uiAbsoluteThick = cTempoCalcInfo.m_uiNextTempoOutTick;
+                            outMidiEventTimeSign.m_uiAbsoluteTick = cTempoCalcInfo.m_uiNextTempoOutTick;
                             outMidiEventTimeSign.m_eEventType = SmfMidiMessageType.eMidiSystemMessageTimeSignature;
                             outMidiEventTimeSign.m_bTimeSigTopNumber = TempoMarkNoteCount;
                             // The denominator is stored as a power of two, so 2 means a
@@ -222,7 +222,7 @@ namespace MapTempo
 
                         //アクセントノートオンデータ作成
                         MIDIEvent outMidiEventOn = new MIDIEvent();
-                        outMidiEventOn.m_uiAbsoluteThick = cTempoCalcInfo.m_uiNextTempoOutTick;
+                        outMidiEventOn.m_uiAbsoluteTick = cTempoCalcInfo.m_uiNextTempoOutTick;
                         outMidiEventOn.m_eEventType = SmfMidiMessageType.eMidiNoteOn;
                         outMidiEventOn.m_bChannel = cInputEvent.m_bChannel;
                         outMidiEventOn.m_bNoteNo = cInputEvent.m_bNoteNo;
@@ -231,7 +231,7 @@ namespace MapTempo
                         //アクセントノートオフデータ作成
                         MIDIEvent outMidiEventOff = new MIDIEvent();
                         // The marker note lasts 24 output ticks, half a beat at 48 ticks per beat.
-                        outMidiEventOff.m_uiAbsoluteThick = cTempoCalcInfo.m_uiNextTempoOutTick + 24;
+                        outMidiEventOff.m_uiAbsoluteTick = cTempoCalcInfo.m_uiNextTempoOutTick + 24;
                         outMidiEventOff.m_eEventType = SmfMidiMessageType.eMidiNoteOff;
                         outMidiEventOff.m_bChannel = cInputEvent.m_bChannel;
                         outMidiEventOff.m_bNoteNo = cInputEvent.m_bNoteNo;
@@ -247,7 +247,7 @@ namespace MapTempo
             //シーケンスエンドを作成する
             MIDIEvent outMidiEventEOT = new MIDIEvent();
             // End of track is placed 192 ticks (four beats at 48) after the start of the last bar.
-            outMidiEventEOT.m_uiAbsoluteThick = cTempoCalcInfo.m_uiNextTempoOutTick + 192;
+            outMidiEventEOT.m_uiAbsoluteTick = cTempoCalcInfo.m_uiNextTempoOutTick + 192;
             outMidiEventEOT.m_eEventType = SmfMidiMessageType.eSmfEndofTrack;
             out_MidiEvent.Add(outMidiEventEOT);
             return;
@@ -375,7 +375,7 @@ namespace MapTempo
                             myEvent.m_bChannel = MidiChannel;
                             myEvent.m_bNoteNo = bNoteNo;
                             myEvent.m_bVelocity = (byte)(0x7F & in_pbData[iPos + 1]);
-                            myEvent.m_uiAbsoluteThick = uiAbsoluteTick;
+                            myEvent.m_uiAbsoluteTick = uiAbsoluteTick;
                             myEvent.m_eEventType = (SmfMidiMessageType)MessageType;
                             //ベロシティ 0 はNoteOff
                             if (myEvent.m_bVelocity == 0){
@@ -405,7 +405,7 @@ namespace MapTempo
                             switch (MetaEventType) {
                                 case (byte)SmfMidiMessageType.eMidiSystemMessageTempo://テンポ通知
                                     MIDIEvent midiEventTempo = new MIDIEvent();
-                                    midiEventTempo.m_uiAbsoluteThick = uiAbsoluteTick;
+                                    midiEventTempo.m_uiAbsoluteTick = uiAbsoluteTick;
                                     midiEventTempo.m_eEventType = (SmfMidiMessageType)MetaEventType;
                                     midiEventTempo.m_uiTempoMicroSec =
                                         (((uint)in_pbData[iPos+2]) << 16)
@@ -417,7 +417,7 @@ namespace MapTempo
                                 // output contains only the time signatures TempoAnalyze makes.
                                 case (byte)SmfMidiMessageType.eMidiSystemMessageTimeSignature://拍子記号通知
                                     MIDIEvent midiEventTimeSignature = new MIDIEvent();
-                                    midiEventTimeSignature.m_uiAbsoluteThick = uiAbsoluteTick;
+                                    midiEventTimeSignature.m_uiAbsoluteTick = uiAbsoluteTick;
                                     midiEventTimeSignature.m_eEventType = (SmfMidiMessageType)MetaEventType;
                                     midiEventTimeSignature.m_bTimeSigTopNumber = in_pbData[iPos + 2];
                                     midiEventTimeSignature.m_bTimeSigBottomNumber = in_pbData[iPos + 3];
@@ -564,7 +564,7 @@ namespace MapTempo
             byte retByte;
             // Delta from the last written event's tick; a negative value (out-of-order input) is
             // clamped to 0 so no negative delta is encoded.
-            l_intrefDiffTick = (int)((long)in_cMidiEvent.m_uiAbsoluteThick - l_iPreviousTick);
+            l_intrefDiffTick = (int)((long)in_cMidiEvent.m_uiAbsoluteTick - l_iPreviousTick);
             if (0 > l_intrefDiffTick)
                 l_intrefDiffTick = 0;
             int iPtr = MakeDiffTick((uint)l_intrefDiffTick, ref out_bMidiMessage);
