@@ -6,7 +6,7 @@ namespace MapTempo
     public class Constants
     {
         /// <summary>
-        /// Screen defaults. Keep these equal to the MIDISetting constructor and the Settings
+        /// Screen defaults, used by the MIDISetting constructor. Keep these equal to the Settings
         /// defaults.
         /// </summary>
         public const int MIDIChannelDef = 9;

@@ -45,7 +45,7 @@ namespace MapTempo
                 MessageBox.Show("Setting Read Error.");
             }
             setUIMidiSetting(m_cMidiSetting);
-            m_uiTimeDivision = 48;
+            m_uiTimeDivision = Constants.DefaultTimeDivision;
         }
         //=================SMF格納 CallBack=================
         //---SMF格納関数 開始---//
@@ -166,13 +166,13 @@ namespace MapTempo
                             cOutTempoEvent.m_uiTempoMicroSec =
                                 cTempoCalcInfo.m_uiNextElapsedTime / cTempoCalcInfo.m_bNextTempoNoteCount;
                             //テンポ規定値比較
-                            if (60000 < cOutTempoEvent.m_uiTempoMicroSec)
+                            if (Constants.NoteTimeLowLimit < cOutTempoEvent.m_uiTempoMicroSec)
                             {//テンポ規定値下限比較……1bpsの規定値下限未満のテンポ検出時は書き出さない
                                 out_MidiEvent.Add(cOutTempoEvent);
                             }
                             //テンポ表示
                             string cTempoStr;
-                            if (60000 >= cOutTempoEvent.m_uiTempoMicroSec)
+                            if (Constants.NoteTimeLowLimit >= cOutTempoEvent.m_uiTempoMicroSec)
                             {//テンポ規定値下限比較……1bpsの規定値下限未満のテンポ検出時は書き出さない
                                 cTempoStr = String.Format(
                                     "{0:000}:{1}/4 Error. Elapsed Time Too Short.",
@@ -192,7 +192,8 @@ namespace MapTempo
                             // The output uses a fixed 48 ticks per beat, matching the time
                             // division SaveSmf writes, so every bar advances by its beat count ×
                             // 48 ticks whatever the input resolution was.
-                            cTempoCalcInfo.m_uiNextTempoOutTick += (cTempoCalcInfo.m_bNextTempoNoteCount * 48u);
+                            cTempoCalcInfo.m_uiNextTempoOutTick +=
+                                (cTempoCalcInfo.m_bNextTempoNoteCount * Constants.DefaultTimeDivision);
                         }
                         // Elapsed time restarts for the bar that begins at this marker, whose beat
                         // count is taken from this marker's note.
@@ -396,8 +397,8 @@ namespace MapTempo
                     case (byte)SmfMidiMessageType.eMidiAfterTouch:
                         iPos += 1;
                         break;
-                    case 0xF0:
-                        if (0xFF == thisByte) {
+                    case (byte)SmfMidiMessageType.eMidiSystemMessage:
+                        if ((byte)SmfMidiMessageType.eSmfMetaMessage == thisByte) {
                             // For a meta event, iPos points to the type byte; the length is at
                             // iPos+1 and the data starts at iPos+2. Tempo data is 3 big-endian
                             // bytes of µs per quarter note.
@@ -431,7 +432,7 @@ namespace MapTempo
                         }
                         if (((byte)SmfMidiMessageType.eMidiSystemMessage <= thisByte) &&
                             ((byte)SmfMidiMessageType.eMidiEndofSystemMessage >= thisByte) ||
-                            0xFF == thisByte)
+                            (byte)SmfMidiMessageType.eSmfMetaMessage == thisByte)
                         {
                             // SysEx and meta events are skipped by their variable-length length;
                             // the length check keeps the copy inside the track buffer.
@@ -489,7 +490,7 @@ namespace MapTempo
                     bw.Write(ConvertEndianUInt16(1));                   //ヘッダチャンク トラック数
                     // The output time division is always 48 ticks per quarter, matching the tick
                     // steps used in TempoAnalyze.
-                    bw.Write(ConvertEndianUInt16(48));                  //ヘッダチャンク 時間分解能
+                    bw.Write(ConvertEndianUInt16((UInt16)Constants.DefaultTimeDivision));//ヘッダチャンク 時間分解能
                     bw.Write(ASCIIEncoding.UTF8.GetBytes("MTrk"));//トラックチャンク 開始ハートビート
                     long TrackLengthPtr = bw.BaseStream.Position;
                     // The track length is unknown until all events are written, so four
@@ -501,8 +502,8 @@ namespace MapTempo
                     // bytes count toward the track length.
                     byte[] bMIDIProgramChange = new byte[9];
                     bMIDIProgramChange[0] = (byte)0;
-                    bMIDIProgramChange[1] = (byte)0xFF;
-                    bMIDIProgramChange[2] = (byte)0x03;
+                    bMIDIProgramChange[1] = (byte)SmfMidiMessageType.eSmfMetaMessage;
+                    bMIDIProgramChange[2] = (byte)SmfMidiMessageType.eMetaEventTrackName;
                     bMIDIProgramChange[3] = (byte)0x05;
                     bMIDIProgramChange[4] = (byte)0x54;
                     bMIDIProgramChange[5] = (byte)0x45;
@@ -582,7 +583,7 @@ namespace MapTempo
                     iPtr += 3;
                     break;
                 case SmfMidiMessageType.eMidiSystemMessageTempo:
-                    out_bMidiMessage[iPtr] = (byte)0xFF;
+                    out_bMidiMessage[iPtr] = (byte)SmfMidiMessageType.eSmfMetaMessage;
                     out_bMidiMessage[iPtr + 1] = (byte)SmfMidiMessageType.eMidiSystemMessageTempo;
                     out_bMidiMessage[iPtr + 2] = (byte)0x03;    //長さ 3Byte固定
                     out_bMidiMessage[iPtr + 3] = (byte)(0xFF & (in_cMidiEvent.m_uiTempoMicroSec >> 16));
@@ -594,7 +595,7 @@ namespace MapTempo
                     // With time signature output turned off, length 0 is returned and the caller
                     // writes nothing for this event.
                     if (m_cMidiSetting.m_cOutTimeSignature.m_bOutTimeSignature) {//拍子記号出力フラグ
-                        out_bMidiMessage[iPtr] = (byte)0xFF;
+                        out_bMidiMessage[iPtr] = (byte)SmfMidiMessageType.eSmfMetaMessage;
                         out_bMidiMessage[iPtr + 1] = (byte)SmfMidiMessageType.eMidiSystemMessageTimeSignature;
                         out_bMidiMessage[iPtr + 2] = (byte)0x04;    //長さ 4Byte固定
                         out_bMidiMessage[iPtr + 3] = (byte)(0xFF & in_cMidiEvent.m_bTimeSigTopNumber);
@@ -607,7 +608,7 @@ namespace MapTempo
                     }
                     break;
                 case SmfMidiMessageType.eSmfEndofTrack:
-                    out_bMidiMessage[iPtr] = (byte)0xFF;
+                    out_bMidiMessage[iPtr] = (byte)SmfMidiMessageType.eSmfMetaMessage;
                     out_bMidiMessage[iPtr + 1] = (byte)SmfMidiMessageType.eSmfEndofTrack;
                     out_bMidiMessage[iPtr + 2] = (byte)0x00;    //長さ 0Byte固定
                     iPtr += 3;
@@ -679,7 +680,8 @@ namespace MapTempo
          */
         private bool checkRealTimeMessage(byte in_bMessageByte) {
             bool bRetVal;
-            if ((0xF8 <= in_bMessageByte) && (0xFE >= in_bMessageByte))
+            if (((byte)SmfMidiMessageType.eMidiTimingClock <= in_bMessageByte)
+                && ((byte)SmfMidiMessageType.eMidiActiveSensing >= in_bMessageByte))
                 bRetVal = true;
             else
                 bRetVal = false;

@@ -19,19 +19,13 @@ namespace MapTempo
 
         public MIDISetting()
         {
-            this.m_bMIDIChannel = 0;
-            this.m_bBeat4NoteNo = 0;
-            this.m_bBeat3NoteNo = 0;
-            this.m_bBeat2NoteNo = 0;
-            this.m_bBeat1NoteNo = 0;
-
-            // These defaults must match the Settings defaults and the Constants values. Channel 9
-            // is zero-based and is listed as "10ch" in MidiChannelDic.
-            this.m_bMIDIChannel = 9;
-            this.m_bBeat4NoteNo = 36;
-            this.m_bBeat3NoteNo = 38;
-            this.m_bBeat2NoteNo = 41;
-            this.m_bBeat1NoteNo = 42;
+            // These defaults must match the Settings defaults. Channel 9 is zero-based and is
+            // listed as "10ch" in MidiChannelDic.
+            this.m_bMIDIChannel = Constants.MIDIChannelDef;
+            this.m_bBeat4NoteNo = Constants.Beat4NoteNoDef;
+            this.m_bBeat3NoteNo = Constants.Beat3NoteNoDef;
+            this.m_bBeat2NoteNo = Constants.Beat2NoteNoDef;
+            this.m_bBeat1NoteNo = Constants.Beat1NoteNoDef;
             // Each setting gets its own notifier, so a view bound to it sees the change without
             // rebinding.
             this.m_cOutTimeSignature = new COutTimesignature();
