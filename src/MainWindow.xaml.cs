@@ -500,18 +500,18 @@ namespace MapTempo
 
                     // A delta-0 meta event of type 0x03 (track name) with 5 bytes of text; its 9
                     // bytes count toward the track length.
-                    byte[] bMIDIProgramChange = new byte[9];
-                    bMIDIProgramChange[0] = (byte)0;
-                    bMIDIProgramChange[1] = (byte)SmfMidiMessageType.eSmfMetaMessage;
-                    bMIDIProgramChange[2] = (byte)SmfMidiMessageType.eMetaEventTrackName;
-                    bMIDIProgramChange[3] = (byte)0x05;
-                    bMIDIProgramChange[4] = (byte)0x54;
-                    bMIDIProgramChange[5] = (byte)0x45;
-                    bMIDIProgramChange[6] = (byte)0x4D;
-                    bMIDIProgramChange[7] = (byte)0x50;
-                    bMIDIProgramChange[8] = (byte)0x4F;
-                    bw.Write(bMIDIProgramChange);
-                    MidiLength += (uint)bMIDIProgramChange.Count();
+                    byte[] bMIDITrackName = new byte[9];
+                    bMIDITrackName[0] = 0;
+                    bMIDITrackName[1] = (byte)SmfMidiMessageType.eSmfMetaMessage;
+                    bMIDITrackName[2] = (byte)SmfMidiMessageType.eMetaEventTrackName;
+                    bMIDITrackName[3] = 0x05;
+                    bMIDITrackName[4] = 0x54;
+                    bMIDITrackName[5] = 0x45;
+                    bMIDITrackName[6] = 0x4D;
+                    bMIDITrackName[7] = 0x50;
+                    bMIDITrackName[8] = 0x4F;
+                    bw.Write(bMIDITrackName);
+                    MidiLength += (uint)bMIDITrackName.Count();
 
                     //データ本体の書き出し
                     int iMidiEventCount = out_MidiEvent.Count();
@@ -560,15 +560,15 @@ namespace MapTempo
          * </remarks>
          */
         private byte MakeSmfMessage(MIDIEvent in_cMidiEvent
-            , int l_iPreviousTick, ref byte[] out_bMidiMessage, ref int l_intrefDiffTick)
+            , int in_iPreviousTick, ref byte[] out_bMidiMessage, ref int out_intrefDiffTick)
         {
             byte retByte;
             // Delta from the last written event's tick; a negative value (out-of-order input) is
             // clamped to 0 so no negative delta is encoded.
-            l_intrefDiffTick = (int)((long)in_cMidiEvent.m_uiAbsoluteTick - l_iPreviousTick);
-            if (0 > l_intrefDiffTick)
-                l_intrefDiffTick = 0;
-            int iPtr = MakeDiffTick((uint)l_intrefDiffTick, ref out_bMidiMessage);
+            out_intrefDiffTick = (int)((long)in_cMidiEvent.m_uiAbsoluteTick - in_iPreviousTick);
+            if (0 > out_intrefDiffTick)
+                out_intrefDiffTick = 0;
+            int iPtr = MakeDiffTick((uint)out_intrefDiffTick, ref out_bMidiMessage);
             switch (in_cMidiEvent.m_eEventType) {
                 case SmfMidiMessageType.eMidiNoteOff:
                     out_bMidiMessage[iPtr] = (byte)((byte)SmfMidiMessageType.eMidiNoteOff + ((byte)0x0F & in_cMidiEvent.m_bChannel));
@@ -898,7 +898,7 @@ namespace MapTempo
         private static extern IntPtr GetSystemMenu(IntPtr hWnd, int bRevert);
 
         [DllImport("user32.dll")]
-        private static extern int AppendMenu(IntPtr hMenu, int Flagsw, int IDNewItem
+        private static extern int AppendMenu(IntPtr hMenu, int uFlags, int IDNewItem
                         ,string lpNewItem);
     }
 }
