@@ -34,7 +34,6 @@ namespace MapTempo
         public MainWindow()
         {
             InitializeComponent();
-            FileVersionInfo ver = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
             this.MainWindowFrame.Title = "MapTempo";
             m_MidiEventList.Clear();
             m_OutMidiEventList.Clear();
@@ -99,7 +98,7 @@ namespace MapTempo
             );
             string strFolder = Path.GetDirectoryName(in_strFilename);
             string strNoextFileName = Path.GetFileNameWithoutExtension(in_strFilename);
-            string strOutputFilePath = strFolder + @"\" + strNoextFileName + "_Tempo.mid"; ;
+            string strOutputFilePath = strFolder + @"\" + strNoextFileName + "_Tempo.mid";
             this.SaveSmf(strOutputFilePath, m_OutMidiEventList);
             //イベントリスト破棄
             m_MidiEventList.Clear();
@@ -435,16 +434,11 @@ namespace MapTempo
                             (byte)SmfMidiMessageType.eSmfMetaMessage == thisByte)
                         {
                             // SysEx and meta events are skipped by their variable-length length;
-                            // the length check keeps the copy inside the track buffer.
+                            // the length check keeps the skip inside the track buffer.
                             uint uiCount = this.ReadDeltaData(in_pbData, ref iPos);
                             if (uiCount > (uint)(in_pbData.Length - iPos))
                                 throw new InvalidDataException("Event length exceeds track size.");
-                            int bCount = (int)uiCount;
-                            byte[] bMesData = new byte[bCount];
-                            for (int i = 0; i < bMesData.Length; i++) {
-                                bMesData[i] = in_pbData[iPos];
-                                iPos++;
-                            }
+                            iPos += (int)uiCount;
                         } else {
                             iPos += 1;
                         }
@@ -562,7 +556,6 @@ namespace MapTempo
         private byte MakeSmfMessage(MIDIEvent in_cMidiEvent
             , int in_iPreviousTick, ref byte[] out_bMidiMessage, ref int out_intrefDiffTick)
         {
-            byte retByte;
             // Delta from the last written event's tick; a negative value (out-of-order input) is
             // clamped to 0 so no negative delta is encoded.
             out_intrefDiffTick = (int)((long)in_cMidiEvent.m_uiAbsoluteTick - in_iPreviousTick);
@@ -571,13 +564,13 @@ namespace MapTempo
             int iPtr = MakeDiffTick((uint)out_intrefDiffTick, ref out_bMidiMessage);
             switch (in_cMidiEvent.m_eEventType) {
                 case SmfMidiMessageType.eMidiNoteOff:
-                    out_bMidiMessage[iPtr] = (byte)((byte)SmfMidiMessageType.eMidiNoteOff + ((byte)0x0F & in_cMidiEvent.m_bChannel));
+                    out_bMidiMessage[iPtr] = (byte)((byte)SmfMidiMessageType.eMidiNoteOff + (0x0F & in_cMidiEvent.m_bChannel));
                     out_bMidiMessage[iPtr + 1] = in_cMidiEvent.m_bNoteNo;
                     out_bMidiMessage[iPtr + 2] = in_cMidiEvent.m_bVelocity;
                     iPtr += 3;
                     break;
                 case SmfMidiMessageType.eMidiNoteOn:
-                    out_bMidiMessage[iPtr] = (byte)((byte)SmfMidiMessageType.eMidiNoteOn + ((byte)0x0F & in_cMidiEvent.m_bChannel));
+                    out_bMidiMessage[iPtr] = (byte)((byte)SmfMidiMessageType.eMidiNoteOn + (0x0F & in_cMidiEvent.m_bChannel));
                     out_bMidiMessage[iPtr + 1] = in_cMidiEvent.m_bNoteNo;
                     out_bMidiMessage[iPtr + 2] = in_cMidiEvent.m_bVelocity;
                     iPtr += 3;
@@ -585,7 +578,7 @@ namespace MapTempo
                 case SmfMidiMessageType.eMidiSystemMessageTempo:
                     out_bMidiMessage[iPtr] = (byte)SmfMidiMessageType.eSmfMetaMessage;
                     out_bMidiMessage[iPtr + 1] = (byte)SmfMidiMessageType.eMidiSystemMessageTempo;
-                    out_bMidiMessage[iPtr + 2] = (byte)0x03;    //長さ 3Byte固定
+                    out_bMidiMessage[iPtr + 2] = 0x03;    //長さ 3Byte固定
                     out_bMidiMessage[iPtr + 3] = (byte)(0xFF & (in_cMidiEvent.m_uiTempoMicroSec >> 16));
                     out_bMidiMessage[iPtr + 4] = (byte)(0xFF & (in_cMidiEvent.m_uiTempoMicroSec >> 8));
                     out_bMidiMessage[iPtr + 5] = (byte)(0xFF & (in_cMidiEvent.m_uiTempoMicroSec));
@@ -597,11 +590,11 @@ namespace MapTempo
                     if (m_cMidiSetting.m_cOutTimeSignature.m_bOutTimeSignature) {//拍子記号出力フラグ
                         out_bMidiMessage[iPtr] = (byte)SmfMidiMessageType.eSmfMetaMessage;
                         out_bMidiMessage[iPtr + 1] = (byte)SmfMidiMessageType.eMidiSystemMessageTimeSignature;
-                        out_bMidiMessage[iPtr + 2] = (byte)0x04;    //長さ 4Byte固定
-                        out_bMidiMessage[iPtr + 3] = (byte)(0xFF & in_cMidiEvent.m_bTimeSigTopNumber);
-                        out_bMidiMessage[iPtr + 4] = (byte)(0xFF & in_cMidiEvent.m_bTimeSigBottomNumber);
-                        out_bMidiMessage[iPtr + 5] = (byte)(0xFF & in_cMidiEvent.m_bTimeSigMidiClockCount);
-                        out_bMidiMessage[iPtr + 6] = (byte)(0xFF & in_cMidiEvent.m_bTimeSig32NoteCount);
+                        out_bMidiMessage[iPtr + 2] = 0x04;    //長さ 4Byte固定
+                        out_bMidiMessage[iPtr + 3] = in_cMidiEvent.m_bTimeSigTopNumber;
+                        out_bMidiMessage[iPtr + 4] = in_cMidiEvent.m_bTimeSigBottomNumber;
+                        out_bMidiMessage[iPtr + 5] = in_cMidiEvent.m_bTimeSigMidiClockCount;
+                        out_bMidiMessage[iPtr + 6] = in_cMidiEvent.m_bTimeSig32NoteCount;
                         iPtr += 7;
                     } else {
                         iPtr = 0;
@@ -610,15 +603,14 @@ namespace MapTempo
                 case SmfMidiMessageType.eSmfEndofTrack:
                     out_bMidiMessage[iPtr] = (byte)SmfMidiMessageType.eSmfMetaMessage;
                     out_bMidiMessage[iPtr + 1] = (byte)SmfMidiMessageType.eSmfEndofTrack;
-                    out_bMidiMessage[iPtr + 2] = (byte)0x00;    //長さ 0Byte固定
+                    out_bMidiMessage[iPtr + 2] = 0x00;    //長さ 0Byte固定
                     iPtr += 3;
                     break;
                 default:
                     iPtr = 0;
                     break;
             }
-            retByte = (byte)iPtr;
-            return retByte;
+            return (byte)iPtr;
         }
         /// <summary>
         /// Encodes a value as a variable-length quantity of 1–4 bytes, most significant group
@@ -658,10 +650,8 @@ namespace MapTempo
          * </summary>
          */
         private uint ConvertEndianUInt32(uint in_Uint32Value) {
-            uint Ret;
-            Ret = ((in_Uint32Value >> 24) & 0x000000FF) | ((in_Uint32Value >> 8) & 0x0000FF00)
+            return ((in_Uint32Value >> 24) & 0x000000FF) | ((in_Uint32Value >> 8) & 0x0000FF00)
                 | ((in_Uint32Value << 8) & 0x00FF0000) | ((in_Uint32Value << 24) & 0xFF000000);
-            return Ret;
         }
         /**
          * <summary>
@@ -669,9 +659,7 @@ namespace MapTempo
          * </summary>
          */
         private UInt16 ConvertEndianUInt16(UInt16 in_UInt16Value) {
-            UInt16 Ret;
-            Ret = (UInt16)(((in_UInt16Value >> 8) & 0x00FF) | ((in_UInt16Value << 8) & 0xFF00));
-            return Ret;
+            return (UInt16)(((in_UInt16Value >> 8) & 0x00FF) | ((in_UInt16Value << 8) & 0xFF00));
         }
         /**
          * <summary>
