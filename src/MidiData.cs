@@ -205,7 +205,7 @@ namespace MapTempo
         /// <summary>
         /// Absolute tick from the start of the track, not a delta time.
         /// </summary>
-        public uint m_uiAbsoluteTick;         //絶対時間
+        public uint m_uiAbsoluteTick;          //絶対時間
         public SmfMidiMessageType m_eEventType { get; set; }        //イベント種別
         public byte m_bChannel;                //チャンネル番号
         public byte m_bNoteNo;                 //ノート番号
